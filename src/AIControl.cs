@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class AIControl : MonoBehaviour
+{
+    public void init()
+    {
+    }
+
+    public void getCurrentRoad()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+public enum AudioType
+{
+    Button_Press,
+    CountDown321,
+    CountDownGo,
+    Shatu,
+    Coin,
+    Money
+}

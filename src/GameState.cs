@@ -1,0 +1,8 @@
+public enum GameState
+{
+    HomePage,
+    CareerUI,
+    QuickStart,
+    SelectMoto,
+    Pause
+}

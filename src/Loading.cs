@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Loading : MonoBehaviour
+{
+    public static bool hasGet100 = false;
+
+    public static void loadLevel(string name)
+    {
+        Application.LoadLevel(name);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MyScrollView : MonoBehaviour
+{
+    public int curSelectItem;
+}

@@ -1,0 +1,6 @@
+public enum PlayMethod
+{
+    Normal,
+    KnockOut,
+    TimeTrail
+}

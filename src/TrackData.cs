@@ -1,0 +1,6 @@
+public class TrackData
+{
+    public string wayPointName;
+
+    public static TrackData[] allTrack = new TrackData[9];
+}

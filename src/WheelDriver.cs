@@ -1,0 +1,6 @@
+public enum WheelDriver
+{
+    Front,
+    Back,
+    All
+}

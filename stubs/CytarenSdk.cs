@@ -1,0 +1,14 @@
+// Stand-in for the CytarenSdk ad SDK: it logs the interstitial it would show.
+using UnityEngine;
+
+public class CytarenSdk
+{
+    public static readonly CytarenSdk Instance = new CytarenSdk();
+    public int interstitialsShown;
+
+    public void ShowInterstitial()
+    {
+        interstitialsShown++;
+        Debug.Log("CytarenSdk: interstitial shown");
+    }
+}
