@@ -1,24 +1,18 @@
-using UnityEngine;
-
-public class UIGold : MonoBehaviour
+public class UIGold : UIStore
 {
     public static UIGold instance;
-
-    public void enableControl()
-    {
-    }
-
-    public void disableControl()
-    {
-    }
 
     void Awake()
     {
         instance = this;
+        registerButtons(0);
     }
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 }

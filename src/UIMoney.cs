@@ -1,24 +1,18 @@
-using UnityEngine;
-
-public class UIMoney : MonoBehaviour
+public class UIMoney : UIStore
 {
     public static UIMoney instance;
-
-    public void enableControl()
-    {
-    }
-
-    public void disableControl()
-    {
-    }
 
     void Awake()
     {
         instance = this;
+        registerButtons(6);
     }
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 }

@@ -39,6 +39,8 @@ public class UIPublic : MonoBehaviour
         instance = this;
         UIEventListener.Get(this.btAchievement.gameObject).onClick = achievement;
         UIEventListener.Get(this.btBack.gameObject).onClick = back;
+        UIEventListener.Get(this.btGold.gameObject).onClick = buyGold;
+        UIEventListener.Get(this.btMoney.gameObject).onClick = buyMoney;
     }
 
     void normaliseScale()

@@ -20,6 +20,10 @@ public class UIQuickStart : MonoBehaviour
     {
         instance = this;
         UIEventListener.Get(NextBtn).onClick = btnNext;
+        for (int i = 0; i < btTrack.Length; i++)
+        {
+            UIEventListener.Get(btTrack[i]).onClick = selectTrack;
+        }
     }
 
     void normaliseScale()

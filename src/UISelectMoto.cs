@@ -6,12 +6,24 @@ public class UISelectMoto : MonoBehaviour
 
     public UIButton btNext;
 
+    public void show()
+    {
+        transform.parent = UIControlInMainMenu.instance.transform;
+    }
+
+    public void hide()
+    {
+        Destroy(gameObject);
+    }
+
     public void enableControl()
     {
+        btNext.isEnabled = true;
     }
 
     public void disableControl()
     {
+        btNext.isEnabled = false;
     }
 
     void Awake()
