@@ -132,7 +132,6 @@ public class MainMenuGameControl : MonoBehaviour
         }
 
         UIPublic.instance.show();
-        UIPublic.instance.enableControl();
     }
 
     static void hide(Component screen)

@@ -184,6 +184,7 @@ public class MenuTests
         Assert.Equal(PlayMethod.Normal, GlobalData.currentPlayMethod);
         PlayerPrefs.Reload();
         Assert.Equal(track, PlayerPrefs.GetInt("currentTrackID"));
+        Assert.False(Loading.hasGet100);
         Host.Step();
         Assert.True(Loading.hasGet100);
     }
@@ -290,7 +291,7 @@ public class MenuTests
         Buy("product_8");
         Assert.Equal("13000", UIPublic.instance.moneyValue.text);
         Assert.True(Platform.getAdFree());
-        Buy("product_13");
+        PlatformObject.SendMessage("onPurcaseSuccess", "product_13");
         Assert.Equal(39000, GameData.currentMoney);
         Assert.False(Menu.sale.active);
 
