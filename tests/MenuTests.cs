@@ -201,6 +201,7 @@ public class MenuTests
     public void NotEnoughPopOpensTheStoreOnYesAndStaysOnNo()
     {
         State(GameState.SelectMoto);
+        var moto = UISelectMoto.instance;
         foreach (bool gold in new[] { true, false })
         {
             Pop(gold);
@@ -225,46 +226,44 @@ public class MenuTests
             Assert.True(UIPublic.instance.btGold.isEnabled);
             AssertIcon(UIPublic.instance.selectMotoIcon);
         }
+        Assert.Same(moto, UISelectMoto.instance);
+    }
+
+    static void Reward()
+    {
+        Platform.playRewardVideo();
+        Host.Step();
     }
 
     [Fact]
-    public void VideoRewardInAStoreIsGivenThenOkGivesControlsBack()
+    public void VideoRewardInEachStoreIsGivenThenOkGivesControlsBack()
     {
         State(GameState.QuickStart);
-        Click(UIPublic.instance.btMoney);
-        Platform.playRewardVideo();
-        Host.Step();
-        Assert.Equal(100, GameData.currentMoney);
-        Assert.Equal("You get money 100!", UIPopWindow.instance.description.text);
-        Assert.False(UIMoney.instance.btBuy[0].isEnabled);
-        Assert.False(UIPublic.instance.btBack.isEnabled);
+        foreach (bool gold in new[] { true, false })
+        {
+            Click(gold ? UIPublic.instance.btGold : UIPublic.instance.btMoney);
+            UIStore store = gold ? UIGold.instance : UIMoney.instance;
+            Reward();
+            Assert.Equal(gold ? "You get gold 1!" : "You get money 100!", UIPopWindow.instance.description.text);
+            Assert.False(store.btBuy[0].isEnabled);
+            Assert.False(UIPublic.instance.btBack.isEnabled);
 
-        Click(UIPopWindow.instance.btOK);
-        Assert.Null(UIPopWindow.instance);
-        Assert.True(UIMoney.instance.btBuy[0].isEnabled);
-        Assert.True(UIPublic.instance.btBack.isEnabled);
-        Assert.Equal("100", UIPublic.instance.moneyValue.text);
+            Click(UIPopWindow.instance.btOK);
+            Assert.Null(UIPopWindow.instance);
+            Assert.True(store.btBuy[0].isEnabled);
+            Assert.True(UIPublic.instance.btBack.isEnabled);
+        }
+        Assert.Equal(("1", "100"), (UIPublic.instance.goldValue.text, UIPublic.instance.moneyValue.text));
     }
 
     [Fact]
-    public void VideoRewardGivesGoldInTheGoldStoreAndBySelectMotoCount()
+    public void VideoRewardInSelectMotoGoesByCountAndSkipsThePopInTheTutorial()
     {
-        State(GameState.CareerUI);
-        Click(UIPublic.instance.btGold);
-        Platform.playRewardVideo();
-        Host.Step();
-        Assert.Equal(1, GameData.currentGold);
-        Assert.Equal("You get gold 1!", UIPopWindow.instance.description.text);
-        Assert.False(UIGold.instance.btBuy[0].isEnabled);
-        Click(UIPopWindow.instance.btOK);
-        Assert.True(UIGold.instance.btBuy[0].isEnabled);
-
         State(GameState.SelectMoto);
-        foreach (var (count, gold, money) in new[] { (6, 2, 0), (7, 2, 100) })
+        foreach (var (count, gold, money) in new[] { (6, 1, 0), (7, 1, 100) })
         {
             GameData.rewardVideoCount = count;
-            Platform.playRewardVideo();
-            Host.Step();
+            Reward();
             Assert.Equal((gold, money), (GameData.currentGold, GameData.currentMoney));
             Assert.False(UISelectMoto.instance.btNext.isEnabled);
             Click(UIPopWindow.instance.btOK);
@@ -273,8 +272,7 @@ public class MenuTests
 
         TurtorialManager.instance.isInTurtorial = true;
         UISelectMoto.instance.disableControl();
-        Platform.playRewardVideo();
-        Host.Step();
+        Reward();
         Assert.Null(UIPopWindow.instance);
         Assert.Equal("200", UIPublic.instance.moneyValue.text);
         Assert.True(UISelectMoto.instance.btNext.isEnabled);
