@@ -8,22 +8,10 @@ public class UIExit : MonoBehaviour
 
     public UIButton btNo;
 
-    public void show()
-    {
-        transform.parent = UIControlInMainMenu.instance.transform;
-        setControl(false);
-        Platform.showFullScreenSmallExit();
-    }
-
     public void onPlatfomFullScreenSmallClosed()
     {
-        setControl(true);
-    }
-
-    void setControl(bool isEnabled)
-    {
-        btYes.isEnabled = isEnabled;
-        btNo.isEnabled = isEnabled;
+        btYes.isEnabled = true;
+        btNo.isEnabled = true;
     }
 
     void Awake()
