@@ -12,22 +12,46 @@ public class FXManager : MonoBehaviour
     }
 
     public GameObject dustParticle;
+    public GameObject changeGearDust;
+    public GameObject brakeDust;
     [HideInInspector]
     public bool isPlayingSandDust;
     [HideInInspector]
     public bool isPlayingBrakeDust;
 
+    private GameObject[] particles;
+
     public void play(ParticleType type)
     {
+        setPlaying(type, true);
     }
 
     public void stop(ParticleType type)
     {
+        setPlaying(type, false);
+    }
+
+    void setPlaying(ParticleType type, bool isPlaying)
+    {
+        particles[(int)type].SetActive(isPlaying);
+        if (type == ParticleType.SandDust)
+        {
+            isPlayingSandDust = isPlaying;
+        }
+        else if (type == ParticleType.BrakeDust)
+        {
+            isPlayingBrakeDust = isPlaying;
+        }
     }
 
     void Awake()
     {
         instance = this;
+        particles = new GameObject[] { dustParticle, changeGearDust, brakeDust };
+        foreach (GameObject particle in particles)
+        {
+            particle.SetActive(false);
+        }
     }
 
     void OnDestroy()

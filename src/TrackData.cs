@@ -2,5 +2,21 @@ public class TrackData
 {
     public string wayPointName;
 
-    public static TrackData[] allTrack = new TrackData[9];
+    public TrackData(string wayPointName)
+    {
+        this.wayPointName = wayPointName;
+    }
+
+    public static TrackData[] allTrack = new TrackData[]
+    {
+        new TrackData("Oval"),
+        new TrackData("Square"),
+        new TrackData("Triangle"),
+        new TrackData("Hairpin"),
+        new TrackData("Lshape"),
+        new TrackData("Diamond"),
+        new TrackData("Zigzag"),
+        new TrackData("Trapeze"),
+        new TrackData("Pentagon")
+    };
 }
