@@ -75,16 +75,16 @@ public static partial class Scenes
         return axle;
     }
 
-    // The host's rider: full throttle, steering the player's bike at its next waypoint, frame by frame
-    // until done() or the time is up.
-    public static bool Ride(float seconds, Func<bool> done, float dt = 1f / 30f)
+    // The host's rider: holds the throttle (full by default) and steers the player's bike at its next
+    // waypoint, frame by frame until done() or the time is up.
+    public static bool Ride(float seconds, Func<bool> done, float throttle = 1f, float dt = 1f / 30f)
     {
         for (float t = 0f; t < seconds && !done(); t += dt)
         {
             Host.Step(dt);
             var moto = GameObject.Find("playerMoto").GetComponent<MotorController>();
             Vector3 target = moto.transform.InverseTransformPoint(moto.mWayPoints[moto.currentTargetCursor]);
-            Input.axes["Vertical"] = 1f;
+            Input.axes["Vertical"] = throttle;
             Input.axes["Horizontal"] = Mathf.Clamp(Mathf.Atan2(target.x, target.z) * 2f, -1f, 1f);
         }
         return done();
