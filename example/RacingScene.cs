@@ -40,7 +40,7 @@ public static partial class Scenes
             var moto = gc.motos[i] = bike.AddComponent<MotorController>();
             moto.isAI = i > 0;
             moto.lowSpeedSteerAngle = 30f;
-            moto.highSpeedSteerAngle = 20f;
+            moto.highSpeedSteerAngle = 30f;
             moto.axleFront = Axle(moto, "Front", 0.7f, out moto.wheelFront);
             moto.axlelBack = Axle(moto, "Back", -0.7f, out moto.wheelBack);
             Child(moto, "rear").AddComponent<RearFollowWheel>().target = moto.axlelBack;
@@ -70,8 +70,8 @@ public static partial class Scenes
     static Transform Axle(Component bike, string name, float z, out Transform wheel)
     {
         Transform axle = Child(bike, "axle" + name).transform;
-        axle.localPosition = new Vector3(0f, 0.5f, z);
         wheel = Child(axle, "wheel" + name).transform;
+        axle.localPosition = new Vector3(0f, 0.5f, z);
         return axle;
     }
 

@@ -34,14 +34,8 @@ public class FXManager : MonoBehaviour
     void setPlaying(ParticleType type, bool isPlaying)
     {
         particles[(int)type].SetActive(isPlaying);
-        if (type == ParticleType.SandDust)
-        {
-            isPlayingSandDust = isPlaying;
-        }
-        else if (type == ParticleType.BrakeDust)
-        {
-            isPlayingBrakeDust = isPlaying;
-        }
+        isPlayingSandDust = dustParticle.active;
+        isPlayingBrakeDust = brakeDust.active;
     }
 
     void Awake()

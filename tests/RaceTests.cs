@@ -205,6 +205,8 @@ public class RaceTests
         Input.axes["Horizontal"] = 0.2f;
         Assert.True(WaitFor(10f, () => player.isCrash));
         Assert.False(ui.btPause.isEnabled);
+        UICamera.Drag(ui.directionJoy.gameObject, new Vector2(9f, 0f));
+        Assert.Equal(0f, ui.directionJoy.joyStickPosX);
         Assert.Equal(0f, player.GetComponent<Rigidbody>().angularDrag);
         Run(1f);
         Assert.True(ui.blackScreen.alpha >= 1f);
@@ -217,7 +219,7 @@ public class RaceTests
         Assert.True(ui.blackScreen.alpha <= 0f);
 
         var ai = gc.motos[3];
-        ai.transform.position += ai.transform.right * 30f;
+        ai.transform.position += ai.transform.right * 18f;
         Run(0.1f);
         Assert.True(ai.isCrash);
         Assert.True(ui.btPause.isEnabled);
