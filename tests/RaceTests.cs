@@ -33,12 +33,18 @@ public class RaceTests
     void Start(int track = 0, PlayMethod method = PlayMethod.Normal, int laps = 1)
     {
         Load(track, method, laps);
-        Host.Run(3.1f, 1f / 30f);
+        Run(3.1f);
     }
 
     bool Ride(float seconds, System.Func<bool> done, float throttle = 1f) => Scenes.Ride(seconds, done, throttle);
 
     void Run(float seconds) => Host.Run(seconds, 1f / 30f);
+
+    bool WaitFor(float seconds, System.Func<bool> done)
+    {
+        for (float t = 0; t < seconds && !done(); t += 1f / 30f) Host.Step(1f / 30f);
+        return done();
+    }
 
     WheelCollider Wheel(int i) => player.GetComponentsInChildren<WheelCollider>()[i];
 
@@ -223,12 +229,6 @@ public class RaceTests
         Run(0.1f);
         Assert.True(ai.isCrash);
         Assert.True(ui.btPause.isEnabled);
-    }
-
-    bool WaitFor(float seconds, System.Func<bool> done)
-    {
-        for (float t = 0; t < seconds && !done(); t += 1f / 30f) Host.Step(1f / 30f);
-        return done();
     }
 
     [Fact]
