@@ -51,13 +51,6 @@ public static partial class Scenes
         }
     }
 
-    static T Prefab<T>() where T : Component
-    {
-        T c = Fill(new GameObject(typeof(T).Name).AddComponent<T>());
-        Host.Asset(c.gameObject);
-        return c;
-    }
-
     static GameObject Ground(string name, Vector3 position, float size)
     {
         var box = new GameObject(name).AddComponent<BoxCollider>();

@@ -14,6 +14,7 @@ public class MenuTests
         File.Delete(PlayerPrefs.path);
         Scenes.Start();
         Host.Run(0.3f);
+        GameData.hasPassTutorial[3] = GameData.hasPassTutorial[7] = true;
     }
 
     static void Click(Component widget)
@@ -270,7 +271,7 @@ public class MenuTests
             Assert.True(UISelectMoto.instance.btNext.isEnabled);
         }
 
-        TurtorialManager.instance.isInTurtorial = true;
+        GameData.hasPassTutorial[7] = false;
         UISelectMoto.instance.disableControl();
         Reward();
         Assert.Null(UIPopWindow.instance);
