@@ -313,6 +313,8 @@ public class RaceTests
 
         UICamera.Click(ui.btControl.gameObject);
         Assert.True(GlobalData.isGravityControl);
+        PlayerPrefs.Reload();
+        Assert.Equal(1, PlayerPrefs.GetInt("isGravity"));
         Assert.False(ui.joyStick.activeInHierarchy);
         Input.acceleration = new Vector3(-0.2f, 0f, 0f);
         Run(0.1f);
