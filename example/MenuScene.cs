@@ -39,9 +39,6 @@ public static partial class Scenes
     static T Prefab<T>(T c = null) where T : Component
     {
         c = Fill(c ?? new GameObject(typeof(T).Name).AddComponent<T>());
-        if (c is UIStore store)
-            for (int i = 0; i < store.btBuy.Length; i++)
-                store.btBuy[i] = Child(store, "btBuy" + i).AddComponent<UIButton>();
         Host.Asset(c.gameObject);
         return c;
     }

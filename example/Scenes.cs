@@ -37,21 +37,25 @@ public static partial class Scenes
         return go;
     }
 
-    // Gives a component's empty public object fields (not the hidden ones, nor those named) new child objects.
+    // Gives a component's empty public object fields and array slots (not the hidden fields, nor those named)
+    // new child objects.
     public static T Fill<T>(T c, params string[] skip) where T : Component
     {
         foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             if (skip.Contains(f.Name) || f.IsDefined(typeof(HideInInspector))) continue;
-            if (f.FieldType.IsArray && f.GetValue(c) is Array a && f.FieldType.GetElementType() == typeof(GameObject))
-                for (int i = 0; i < a.Length; i++) a.SetValue(a.GetValue(i) ?? Child(c, f.Name + i), i);
-            else if (f.GetValue(c) == null && f.FieldType == typeof(GameObject))
-                f.SetValue(c, Child(c, f.Name));
-            else if (f.GetValue(c) == null && f.FieldType == typeof(Transform))
-                f.SetValue(c, Child(c, f.Name).transform);
-            else if (f.GetValue(c) == null && typeof(Component).IsAssignableFrom(f.FieldType))
-                f.SetValue(c, Child(c, f.Name).AddComponent(f.FieldType));
+            if (f.GetValue(c) is Array a)
+                for (int i = 0; i < a.Length; i++) a.SetValue(a.GetValue(i) ?? New(c, f.FieldType.GetElementType(), f.Name + i), i);
+            else if (f.GetValue(c) == null)
+                f.SetValue(c, New(c, f.FieldType, f.Name));
         }
         return c;
+    }
+
+    static object New(Component parent, Type type, string name)
+    {
+        if (type == typeof(GameObject)) return Child(parent, name);
+        if (type == typeof(Transform)) return Child(parent, name).transform;
+        return typeof(Component).IsAssignableFrom(type) ? Child(parent, name).AddComponent(type) : null;
     }
 }
