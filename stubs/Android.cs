@@ -47,10 +47,9 @@ namespace UnityEngine
     {
         const float FakeLoadingMillis = 5000f;
         public bool billingCreated, fakeLoadingShown = true, featureViewShown, fullScreenShown;
-        public int featureViewPos = -1, dailyBonusDay, bonusGetCount, remainLimitedTime = 24 * 60 * 60, limitedOfferState = -1;
+        public int dailyBonusDay, bonusGetCount, remainLimitedTime = 24 * 60 * 60, limitedOfferState = -1;
         public readonly List<int> billingCalls = new List<int>();
         public readonly Dictionary<int, string> notifications = new Dictionary<int, string>();
-        public readonly List<string> events = new List<string>();
 
         public bool isUnityAndroidConnectSuccess() => true;
         public float internalGetLeftTime() => Mathf.Max(0f, FakeLoadingMillis - Time.realtimeSinceStartup * 1000f);
@@ -70,7 +69,7 @@ namespace UnityEngine
 
         public bool internalGetAdFree() => PlayerPrefs.GetInt("android.adFree", 0) == 1;
         public void internalSetAdFreeTrue() { PlayerPrefs.SetInt("android.adFree", 1); PlayerPrefs.Save(); }
-        public void internalShowFeatureView(int pos) { featureViewShown = true; featureViewPos = pos; }
+        public void internalShowFeatureView(int pos) => featureViewShown = true;
         public void internalHideFeatureView() => featureViewShown = false;
         public bool internalIsFulScreenSmallReady() => true;
         public bool internalIsFullScreenSmallShowing() => fullScreenShown;
@@ -88,11 +87,12 @@ namespace UnityEngine
         public int internalGetRemainLimitedTime() => remainLimitedTime;
         public void internalSaveTimeLimitedOffer(int isComplete) => limitedOfferState = isComplete;
 
-        public void internalMoreGames() => events.Add("moreGames");
-        public void internalDirectToMarket() => events.Add("market");
-        public void internalQuitGame() => events.Add("quit");
-        public void flurryEvent_onRetryTime(int levelID) => events.Add("retry " + levelID);
-        public void flurryEvent_onLogLevelSecondDay(int levelID) => events.Add("secondDay " + levelID);
-        public void flurryEvent_onLogMotoLevel(int motoID, int motoLevel) => events.Add("moto " + motoID + " " + motoLevel);
+        // Calls that only leave the game or report an event: the log line is all they do here.
+        public void internalMoreGames() { }
+        public void internalDirectToMarket() { }
+        public void internalQuitGame() { }
+        public void flurryEvent_onRetryTime(int levelID) { }
+        public void flurryEvent_onLogLevelSecondDay(int levelID) { }
+        public void flurryEvent_onLogMotoLevel(int motoID, int motoLevel) { }
     }
 }
