@@ -691,7 +691,7 @@ public class MotorController : MonoBehaviour
 	public void reset()
 	{
 		flag = false;
-		if (isAI) 
+		if (originIsAI) 
 		{
 			motoAngleZLerpSpeed = 0.002f;
 		} else 

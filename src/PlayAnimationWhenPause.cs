@@ -33,11 +33,15 @@ public class PlayAnimationWhenPause : MonoBehaviour {
 		}
 		
 		_instance = this;
+		lastRealTime = Time.realtimeSinceStartup;
 	}
 	
 	void OnDestroy()
 	{
-		_instance = null;
+		if(_instance == this)
+		{
+			_instance = null;
+		}
 	}
 	
 	bool isContinuousAnim(AnimationState anim)
@@ -96,11 +100,14 @@ public class PlayAnimationWhenPause : MonoBehaviour {
 		{
 			if (animList[i] == anim)
 			{
-				onAnimEnd(animList[i], animEndDelegateList[i]);
+				AnimationState endAnim = animList[i];
+				AnimtionEndMethod endMethod = animEndDelegateList[i];
 				
 				animList.RemoveAt(i);
 				animEndDelegateList.RemoveAt(i);
 				animTimeFlagList.RemoveAt(i);
+				
+				onAnimEnd(endAnim, endMethod);
 				return;
 			}
 		}
@@ -116,12 +123,14 @@ public class PlayAnimationWhenPause : MonoBehaviour {
 		{
 			if (animTimeFlagList[i] < 0 && !isContinuousAnim(animList[i]))
 			{
-				onAnimEnd(animList[i], animEndDelegateList[i]);
+				AnimationState endAnim = animList[i];
+				AnimtionEndMethod endMethod = animEndDelegateList[i];
 				
 				animList.RemoveAt(i);
 				animEndDelegateList.RemoveAt(i);
 				animTimeFlagList.RemoveAt(i);
 				
+				onAnimEnd(endAnim, endMethod);
 				continue;
 			}
 			

@@ -39,6 +39,18 @@ public class SceneScriptTests
     }
 
     [Fact]
+    public void AnimationPlayedBeforeFirstUpdateStartsFromItsBeginning()
+    {
+        Host.Run(5f, 0.1f);
+        var player = new GameObject("PlayAnimationWhenPause").AddComponent<PlayAnimationWhenPause>();
+        var anim = new AnimationState { length = 1f, wrapMode = WrapMode.Once };
+        player.playAnimation(anim);
+
+        Host.Step(0.1f);
+        Assert.InRange(anim.time, 0.09f, 0.11f);
+    }
+
+    [Fact]
     public void LoopingAnimationKeepsGoingUntilStopped()
     {
         var player = Player();
