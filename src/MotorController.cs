@@ -151,7 +151,7 @@ public class MotorController : MonoBehaviour
 	public float lowSpeedSteerAngle;
 	public float highSpeedSteerAngle;
 	private float motoAngleZLerpSpeed;
-	private bool flag = false;
+	private bool wheelsReady = false;
 	private bool addPitch = false;
 	private float deltaMoveForBrakeMark;
 
@@ -170,7 +170,7 @@ public class MotorController : MonoBehaviour
 
 	private void drive()
 	{
-		if (flag) 
+		if (wheelsReady) 
 		{
 			fixedTimeDelta = Time.fixedDeltaTime;
 			timeDelta = Time.deltaTime;
@@ -531,14 +531,14 @@ public class MotorController : MonoBehaviour
 		drive ();
 	}
 
-	IEnumerator fun()
+	IEnumerator rebuildWheels()
 	{
 		yield return 1;
 		bool frontDrive = (currentDriver == WheelDriver.Front) || (currentDriver == WheelDriver.All);
 		bool backDrive = (currentDriver == WheelDriver.Back) || (currentDriver == WheelDriver.All);
 		wheels[0] = SetWheelParams(wheelFront, axleFront, maxSteerAngle, frontDrive, axleFront.localPosition.y);
 		wheels[1] = SetWheelParams(wheelBack, axlelBack, 0f, backDrive, axlelBack.localPosition.y);
-		flag = true;
+		wheelsReady = true;
 		drive();
 	}
 
@@ -690,7 +690,7 @@ public class MotorController : MonoBehaviour
 	//쨌쨌 Resets all of our values back to zero 쨌쨌//
 	public void reset()
 	{
-		flag = false;
+		wheelsReady = false;
 		if (originIsAI) 
 		{
 			motoAngleZLerpSpeed = 0.002f;
@@ -732,7 +732,7 @@ public class MotorController : MonoBehaviour
 		steerRot = motoSteer.localEulerAngles;
 		Destroy(wheels[0].wheelCol.gameObject);
 		Destroy(wheels[1].wheelCol.gameObject);
-		StartCoroutine(fun());
+		StartCoroutine(rebuildWheels());
 		steer = 0f;
 		steer2 = 0f;
 		accel = 0f;
@@ -907,7 +907,7 @@ public class MotorController : MonoBehaviour
 			engineAudio = GameController.instance.engineAudio;
 		}
 
-		flag = true;
+		wheelsReady = true;
 		drive();
 	}
 
