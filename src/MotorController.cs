@@ -542,7 +542,7 @@ public class MotorController : MonoBehaviour
 		drive();
 	}
 
-	//쨌쨌 Gearshifting 쨌쨌//
+	//·· Gearshifting ··//
 	public void gearDown()
 	{
 		now = Time.timeSinceLevelLoad;
@@ -645,7 +645,7 @@ public class MotorController : MonoBehaviour
 		}
 	}
 
-	//쨌쨌 Initialization 쨌쨌//
+	//·· Initialization ··//
 	public void init()
 	{
 		string wayPointName = TrackData.allTrack[GameController.instance.trackID].wayPointName;
@@ -687,7 +687,7 @@ public class MotorController : MonoBehaviour
 		return Vector2.Dot(PublicTools.vector3ToVector2ExceptY(myTransform.forward), previousTotargetDirection) < 0f;
 	}
 
-	//쨌쨌 Resets all of our values back to zero 쨌쨌//
+	//·· Resets all of our values back to zero ··//
 	public void reset()
 	{
 		wheelsReady = false;
@@ -748,7 +748,7 @@ public class MotorController : MonoBehaviour
 		hasPassedTime = 0f;
 	}
 
-	//쨌쨌 Resets our vehicle back above ground if it crashed 쨌쨌//
+	//·· Resets our vehicle back above ground if it crashed ··//
 	public void resetAfterCrash()
 	{
 		isoToPreviousDis = Mathf.Cos(Vector2.Angle(previousToMotodirection, targetToPreviousDirection) * Mathf.Deg2Rad) * previousToMotodirection.magnitude;
