@@ -334,12 +334,12 @@ public class UIPlay : MonoBehaviour {
 
         if (GlobalData.currentPlayMethod != PlayMethod.TimeTrail)
         {
-            float timeTrail = GameController.instance.levelTime;
+            float showTime = GameController.instance.levelTime;
             if (GlobalData.currentPlayMethod == PlayMethod.KnockOut)
             {
-                timeTrail = GameController.instance.knockOutLeftTime;
+                showTime = GameController.instance.knockOutLeftTime;
             }
-            timeValue.text = ((int)(timeTrail / 60)).ToString("00") + ":" + ((int)(timeTrail % 60)).ToString("00");
+            timeValue.text = ((int)(showTime / 60)).ToString("00") + ":" + ((int)(showTime % 60)).ToString("00");
 
             if (GlobalData.currentPlayMethod == PlayMethod.KnockOut)
             {
