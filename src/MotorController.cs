@@ -230,7 +230,7 @@ public class MotorController : MonoBehaviour
 				}
 			} else 
 			{
-				shiftCentre.z = -(accel / (float)currentGear) * 0.2f;
+				shiftCentre.z = -(accel / currentGear) * 0.2f;
 			}
 
 			wantedRPM = maxRPM * accel * 0.1f + wantedRPM * 0.9f;
@@ -486,13 +486,11 @@ public class MotorController : MonoBehaviour
 							}
 							if (accel > 0f) 
 							{
-								float p = Mathf.Clamp (minPitch + (motorRPM - idleRPM) / (gearUpRpm - idleRPM), minPitch, maxPitch);
-								engineAudio.pitch = p;
+								engineAudio.pitch = Mathf.Clamp (minPitch + (motorRPM - idleRPM) / (gearUpRpm - idleRPM), minPitch, maxPitch);
 								engineAudio.volume = Mathf.MoveTowards(engineAudio.volume, volumn, 0.02f);
 							} else 
 							{
-								float p = Mathf.Clamp (minPitch + speed / motoMaxSpeed, minPitch, maxPitch);
-								engineAudio.pitch = p;
+								engineAudio.pitch = Mathf.Clamp (minPitch + speed / motoMaxSpeed, minPitch, maxPitch);
 							}
 
 						} else 
@@ -842,7 +840,7 @@ public class MotorController : MonoBehaviour
 		curY = axle.localPosition.y;
 		
 		wheel.gameObject.AddComponent<WheelCollider>();
-		WheelCollider tempWheelCollider =  (WheelCollider)wheelCol.AddComponent(typeof(WheelCollider));
+		WheelCollider tempWheelCollider =  wheelCol.AddComponent<WheelCollider>();
 		tempWheelCollider.transform.localScale = wheel.localScale;
 		tempWheelCollider.radius = wheel.GetComponent<WheelCollider>().radius;
 		Destroy(wheel.transform.GetComponent<WheelCollider>());

@@ -47,11 +47,10 @@ public class UIQuickStart : MonoBehaviour
 
     void btnNext(GameObject obj)
     {
-        int CurIndex = myscrollview.curSelectItem;
         GlobalData.currentPlayMethod = PlayMethod.Normal;
         GlobalData.laps = 1;
         AudioController.instance.play(AudioType.Button_Press);
-        GlobalData.currentTrackID = CurIndex;
+        GlobalData.currentTrackID = myscrollview.curSelectItem;
         GameData.setCurrentTrackID(GlobalData.currentTrackID);
         GameData.saveData();
         Loading.loadLevel("Racing");
